@@ -199,6 +199,7 @@ public class MiniGame2xMultipleScript : MonoBehaviour
         ButtonMiniGame LocalCardButton = Button.GetComponent<ButtonMiniGame>();
         // CheckVisibleCloseButton counts these flags against AllowButtonsToClose.
         LocalCardButton.WasPressed = true;
+        CheckVisibleCloseButton();
 
         // Ставим карту новой карты на место рубашки и убираем рубашку
         WinCard.transform.position = ShirtCard.transform.position;

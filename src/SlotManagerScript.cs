@@ -884,7 +884,7 @@ public class SlotManagerScript : MonoBehaviour
 		//
 		SlotReel Reel = slot.reels[reelIndex-1];
 		//
-		for (int I=1; I<=3; I++)
+		for (int I=2; I<=4; I++)
 		{
 			//
 			var Symbol = Reel.symbols[I];
@@ -1054,7 +1054,7 @@ public class SlotManagerScript : MonoBehaviour
 		slot.refs.credits.linesPlayed = ObscuredPrefs.GetInt("Lines");;
 		slot.refs.credits.betPerLine = ObscuredPrefs.GetInt("BetPerLine");;
 		//
-		isSoundMute = false;
+		isSoundMute = ObscuredPrefs.GetBool("isSoundMute");
 		//
 	}
 
@@ -1287,6 +1287,16 @@ public class SlotManagerScript : MonoBehaviour
 	//
 	private void CheckStatusSoundButtons()
 	{
+		//
+		if (isSoundMute)
+		{
+			AnimationShowControl(SoundOnButton);
+			AnimationHideControl(SoundOffButton);
+		} else {
+			AnimationShowControl(SoundOffButton);
+			AnimationHideControl(SoundOnButton);
+		}
+		//
 	}
 
 	//
