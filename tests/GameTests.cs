@@ -184,7 +184,7 @@ public class GameTests : IDisposable
 		Symbols("ACE");
 		Press("auto");
 		Wait(70);
-		Assert.True(Game.Credits > 6000);
+		Assert.True(Game.Credits > 10000);
 		Press("stopauto");
 		int credits = Game.Credits;
 		Wait(100);
