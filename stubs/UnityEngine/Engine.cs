@@ -73,7 +73,6 @@ namespace UnityEngine
 		}
 
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && !destroyed && ((transform.parent == null) || transform.parent.gameObject.activeInHierarchy); } }
 
 		//

@@ -93,10 +93,9 @@ namespace UnityEngine
 	//
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
+		static readonly System.Random generator = new System.Random();
 
 		public static int Range(int min, int max) { return generator.Next(min, max); }
-		public static void InitState(int seed) { generator = new System.Random(seed); }
 	}
 
 	//
