@@ -43,8 +43,7 @@ namespace UnityEngine
 		//
 		public static void DontDestroyOnLoad(Object target)
 		{
-			var go = target as GameObject ?? ((Component)target).gameObject;
-			go.kept = true;
+			((GameObject)target).kept = true;
 		}
 
 		//
