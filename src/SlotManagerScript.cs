@@ -382,7 +382,7 @@ public class SlotManagerScript : MonoBehaviour
 		if (slot.refs.credits.totalBet() > Credits)
 		{
 			//
-			for (int I=1; I<slot.refs.credits.betPerLine; I++)
+			for (int I=1, BetPerLine=slot.refs.credits.betPerLine; I<BetPerLine; I++)
 			{
 				//
 				slot.refs.credits.decBetPerLine();
@@ -1646,6 +1646,8 @@ public class SlotManagerScript : MonoBehaviour
 					// Auto-spin always stops at the end of free games, so the final coroutine does
 					// not spin again.
 					AutoSpinMode = false;
+					AnimationShowControl(AutoSpinButton);
+					AnimationHideControl(StopAutoSpinButton);
 				}
 			}
 		}

@@ -115,9 +115,10 @@ public class GameTests : IDisposable
 	public void J4_ATotalBetAboveTheCreditsIsLoweredToFit()
 	{
 		NewGame();
+		Game.Credits = 100;
 		Press("maxbet");
 		Spin("NINE", "TEN");
-		AssertScreen("BetPerLineText: 50", "TotalBetText: 1500", "CreditsText: 500");
+		AssertScreen("BetPerLineText: 3", "TotalBetText: 90", "CreditsText: 10");
 	}
 
 	[Fact]
@@ -274,6 +275,19 @@ public class GameTests : IDisposable
 		Spin("SCATTER", "SCATTER", "SCATTER", "SCATTER", "NINE");
 		Wait(2);
 		AssertScreen("QtyFreeGameText: 124");
+	}
+
+	[Fact]
+	public void AFeaturePlayedUnderAutoEndsWithAutoOff()
+	{
+		NewGame();
+		Symbols("SCATTER");
+		Press("auto");
+		Wait(1.6f);
+		Symbols("NINE");
+		Wait(600);
+		AssertScreen("TextLine1: FEATURE WIN", "TextLine3: 10 FREE GAMES PLAYED");
+		Assert.True(Shown("AutoSpinButton") && !Shown("StopAutoSpinButton"));
 	}
 
 	[Fact]
