@@ -195,6 +195,7 @@ public class MiniGame2xMultipleScript : MonoBehaviour
             return;
         }
 
+        BlockedPressButton = true;
         // Получим скрипт кнопки
         ButtonMiniGame LocalCardButton = Button.GetComponent<ButtonMiniGame>();
         // CheckVisibleCloseButton counts these flags against AllowButtonsToClose.

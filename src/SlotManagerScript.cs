@@ -334,6 +334,7 @@ public class SlotManagerScript : MonoBehaviour
 			//
 			SetCreditsText();
 			SetLastWinText();
+			SaveCredits();
 			//
 			if (!AutoSpinMode){ return; }
 			//
@@ -1448,6 +1449,7 @@ public class SlotManagerScript : MonoBehaviour
 				//
 				SetLastWinText();
 				SetCreditsText();
+				SaveCredits();
 				//
 				autogame_run_other_place = true;
 
@@ -1610,6 +1612,7 @@ public class SlotManagerScript : MonoBehaviour
 					//
 					SetLastWinText();
 					SetCreditsText();
+					SaveCredits();
 					//
 					SetStatusMultiply2XButton(false);
 				}

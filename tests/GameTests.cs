@@ -109,6 +109,9 @@ public class GameTests : IDisposable
 		Press("spin");
 		AssertScreen("CreditsText: 6470", "LastWinText: 0");
 		Assert.NotEqual(SlotState.spinning, Slot.state);
+		Press("menu");
+		Press("continue");
+		AssertScreen("CreditsText: 6470");
 	}
 
 	[Fact]
@@ -210,9 +213,15 @@ public class GameTests : IDisposable
 		AssertScreen("BonusText: 9000", "BonusNextText: 18000");
 		Assert.DoesNotContain(firstAce, DoubleUp.ListCards);
 		Assert.Equal(5, DoubleUp.ListCards.Count(card => card != null));
+		DoubleUp.AllowButtonsToClose = 2;
+		string winning = LosingColour() == "red" ? "black" : "red";
+		Press(winning);
+		Press(winning);
+		Wait(1.2f);
+		AssertScreen("BonusText: 18000");
 		Press("collect");
 		Assert.Null(DoubleUp);
-		AssertScreen("CreditsText: 10970", "LastWinText: 0");
+		AssertScreen("CreditsText: 19970", "LastWinText: 0");
 	}
 
 	[Fact]
@@ -288,6 +297,10 @@ public class GameTests : IDisposable
 		Wait(600);
 		AssertScreen("TextLine1: FEATURE WIN", "TextLine3: 10 FREE GAMES PLAYED");
 		Assert.True(Shown("AutoSpinButton") && !Shown("StopAutoSpinButton"));
+		int credits = Game.Credits;
+		Press("menu");
+		Press("continue");
+		Assert.Equal(credits, (int)Game.Credits);
 	}
 
 	[Fact]
