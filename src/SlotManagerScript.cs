@@ -771,7 +771,7 @@ public class SlotManagerScript : MonoBehaviour
 		{
 			//
 			float AnimTime = 0;
-			GameObject GameObj = win.symbols[I] as GameObject;
+			GameObject GameObj = win.symbols[I];
 			//
 			var SlotSymbol = GameObj.GetComponent<SlotSymbol>();
 			CreateAnimation(SlotSymbol.AnimSymbolPrefab, GameObj, 16);
@@ -888,8 +888,7 @@ public class SlotManagerScript : MonoBehaviour
 		for (int I=2; I<=4; I++)
 		{
 			//
-			var Symbol = Reel.symbols[I];
-			var slotSymbol = Symbol.GetComponent<SlotSymbol>();
+			var slotSymbol = Reel.symbols[I].GetComponent<SlotSymbol>();
 			//
 			if ((slotSymbol != null) && (slotSymbol.IsScatterSymbol))
 			{
@@ -1052,8 +1051,8 @@ public class SlotManagerScript : MonoBehaviour
 		Credits = ObscuredPrefs.GetInt("Credits");
 		// Lines and bet per line are always overwritten from storage, even right after the
 		// first-run defaults.
-		slot.refs.credits.linesPlayed = ObscuredPrefs.GetInt("Lines");;
-		slot.refs.credits.betPerLine = ObscuredPrefs.GetInt("BetPerLine");;
+		slot.refs.credits.linesPlayed = ObscuredPrefs.GetInt("Lines");
+		slot.refs.credits.betPerLine = ObscuredPrefs.GetInt("BetPerLine");
 		//
 		isSoundMute = ObscuredPrefs.GetBool("isSoundMute");
 		//
@@ -1713,9 +1712,7 @@ public class SlotManagerScript : MonoBehaviour
 		for (int I = 0; I < AList.Count; I++)
 		{
 			//
-			GameObject Item = AList[I];
-			//
-			DestroyObject(Item);
+			DestroyObject(AList[I]);
 			//
 		}
 		//
@@ -1921,8 +1918,7 @@ public class SlotManagerScript : MonoBehaviour
 			for (int W = 2; W < 5; W++)
 			{
 				//
-				GameObject GameObj = sr.symbols[W];
-				if (GameObj == CheckSymbol)
+				if (sr.symbols[W] == CheckSymbol)
 				{
 					WinReel = R;
 					// Reel symbol slots 2..4 are the visible rows, so W-2 maps them to rows 0..2;
