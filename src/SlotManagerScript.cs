@@ -102,7 +102,7 @@ public class SlotManagerScript : MonoBehaviour
 	//
 	private float PanelFreeGameHidePosX;
 	//
-	private bool NeedReload_AdsSystem_Manager;
+	private bool IsCrossGameBannerShown;
 
 	//
 	private void Start() 
@@ -128,7 +128,7 @@ public class SlotManagerScript : MonoBehaviour
 		//
 		QtyFreeGamesPlayed = 0;
 		//
-		NeedReload_AdsSystem_Manager = false;
+		IsCrossGameBannerShown = false;
 		//
 		AnimationList = new List<GameObject>();
 		BackSymbolList = new List<GameObject>();
@@ -298,7 +298,7 @@ public class SlotManagerScript : MonoBehaviour
 		WinReel = -1;
 		WinLine = -1;
 		//
-		NeedReload_AdsSystem_Manager = false;
+		IsCrossGameBannerShown = false;
 		//
 		if (!AutoSpinMode){ PlaySoundsButtonClick(); }
 		//
@@ -721,10 +721,10 @@ public class SlotManagerScript : MonoBehaviour
 	private void OnLineWinDisplayed(SlotWinData win, bool isFirstLoop)
 	{
 		//
-		if (!NeedReload_AdsSystem_Manager)
+		if (!IsCrossGameBannerShown)
 		{
 			//
-			NeedReload_AdsSystem_Manager = true;
+			IsCrossGameBannerShown = true;
 			//
 			if (AdsSystem_Manager.Instance != null)
 			{
@@ -760,11 +760,11 @@ public class SlotManagerScript : MonoBehaviour
 		AudioClip WildAClip = null;
 		// Scatter wins carry line number -1, so their pay is not passed to the win frame and no
 		// score box is drawn.
-		int WinpaidduringFirstLoop = 0;
+		int LineWinPaid = 0;
 		//
 		if (win.lineNumber != -1)
 		{
-			WinpaidduringFirstLoop = win.paid;
+			LineWinPaid = win.paid;
 		}
 		//
 		for (int I = 0; I < win.symbols.Count; I++)
@@ -814,7 +814,7 @@ public class SlotManagerScript : MonoBehaviour
 			//
 			SymbolInstantiate = null;
 			//
-			CreateWinFrame(GameObj, win.lineNumber, WinpaidduringFirstLoop, isFirstLoop, (I==0), win.setIndex);
+			CreateWinFrame(GameObj, win.lineNumber, LineWinPaid, isFirstLoop, (I==0), win.setIndex);
 			//
 		}
 		//
@@ -1032,9 +1032,9 @@ public class SlotManagerScript : MonoBehaviour
 	private void LoadCredits()
 	{
 		//
-		var first_run = ObscuredPrefs.GetBool("notfirstrun");
+		var not_first_run = ObscuredPrefs.GetBool("notfirstrun");
 		// On the first run, defaults are saved so the reads below always find stored values.
-		if (!first_run)
+		if (!not_first_run)
 		{
 			//
 			ObscuredPrefs.SetBool("notfirstrun", true);
