@@ -443,7 +443,7 @@ public class MiniGame2xMultipleScript : MonoBehaviour
     ButtonMiniGame.EnumTypeCard GetRandTypeCard()
     {
         // Получим радомное значение
-        int LocalValue = Random.Range(0, 100);
+        int LocalValue = Random.Range(0, RandMaxValue);
         // Проверяем на четность
         if (LocalValue%2 == 0)
         {

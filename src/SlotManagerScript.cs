@@ -504,7 +504,7 @@ public class SlotManagerScript : MonoBehaviour
 		//
 		slot.refs.credits.betPerLine = 100;
 		slot.refs.credits.betPerLineIndex = 11;
-		slot.refs.credits.linesPlayed = 30;
+		slot.refs.credits.linesPlayed = slot.lines.Count;
 		//
 		SetCountLinesText();
 		SetBetPerLineText();
